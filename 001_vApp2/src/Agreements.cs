@@ -297,6 +297,10 @@ namespace vApp2
                 this.defaultAccountIndex = 0;
                 index = 0;
             }
+            else if (index < this.defaultAccountIndex)
+            {
+                this.defaultAccountIndex--;
+            }
 
             clsVappUserPreferences.GetInstance.accounts = this.accounts;
             clsVappUserPreferences.GetInstance.defaultAccountIndex = this.defaultAccountIndex;

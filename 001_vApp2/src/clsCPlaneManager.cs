@@ -604,7 +604,7 @@ namespace vApp2 {
             clsVappLog.VappLog("app_config.json: " + config);
             // The config value is only logged; with the default above, the field is set to false.
             bool enableInsertionForRequest = (bool)config["InsertDummyDataIntoRequest"];
-            dummyDataForRequest = config["DummyDataForRequest"];
+            dummyDataForRequest = (string)config["DummyDataForRequest"];
 
             if (this.beastMitigationIsEnabledByDefault())
             {

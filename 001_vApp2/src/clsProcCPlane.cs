@@ -137,7 +137,7 @@ namespace vApp2
       this.logStore.content = logContent;
       this.logStore.execute();
 
-      if (this.logStore.result == EnumVappLogStoreResult.Store)
+      if (this.logStore.result == EnumVappLogStoreResult.Success)
       {
         // ログファイルが最大数を超えていたお古いログファイルから削除する
         List<string> listOfFullpath = clsVappUtils.listCommunicationLogs;

@@ -89,7 +89,7 @@ namespace vApp2
             return;
         }
 
-        public static Dictionary<string, object> dictionaryForXMLString(string xmlText, string error)
+        public static Dictionary<string, object> dictionaryForXMLString(string xmlText, string error = null)
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
 

@@ -48,7 +48,7 @@ namespace vApp2
                 {
                     sb.AppendLine("  Address: " + address.Address);
                 }
-                IPInterfaceStatistics stat = nif.GetIPStatistics();
+                IPv4InterfaceStatistics stat = nif.GetIPv4Statistics();
                 sb.AppendLine(string.Format("  Bytes: received {0}, sent {1}", stat.BytesReceived, stat.BytesSent));
                 sb.AppendLine(string.Format("  Unicast packets: received {0}, sent {1}", stat.UnicastPacketsReceived, stat.UnicastPacketsSent));
                 sb.AppendLine(string.Format("  Errors: received {0}, sent {1}", stat.IncomingPacketsWithErrors, stat.OutgoingPacketsWithErrors));

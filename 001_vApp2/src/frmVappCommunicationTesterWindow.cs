@@ -51,7 +51,7 @@ namespace vApp2
             {
                 result = pingHost(host);
             }
-            catch (PingException)
+            catch (Exception ex) when (ex is PingException || ex is System.Net.Sockets.SocketException)
             {
                 result = null;
             }
@@ -77,7 +77,7 @@ namespace vApp2
         }
 
         /// <summary>
-        /// Throws PingException when the host name cannot be resolved.
+        /// Throws PingException or SocketException when the host name cannot be resolved.
         /// </summary>
         private string pingHost(string host)
         {

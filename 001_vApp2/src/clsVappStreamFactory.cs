@@ -117,8 +117,9 @@ namespace vApp2
             // send SIP
             if( Stream != null ){
                 cancelToken.ThrowIfCancellationRequested();
-                // The write is started and not awaited, so send errors never reach the caller.
-                Task t = Task.Run( () => Stream.WriteAsync( data, 0, data.Length, cancelToken ) );
+                // The write is waited for, so two requests in a row (F3 then F4) cannot overlap and
+                // send errors reach the caller as an AggregateException.
+                Task.Run( () => Stream.WriteAsync( data, 0, data.Length, cancelToken ) ).Wait();
             }
         }
 

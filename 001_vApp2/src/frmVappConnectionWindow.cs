@@ -52,6 +52,8 @@ namespace vApp2 {
             Task.Factory.StartNew(() => {
                 //C-Plane認証前に一拍置かないとプログレスバーのアニメーションが見えない
                 Task.Delay(400).Wait();
+                // A Cancel during the pause finds no C-Plane to stop, so the connection is not started.
+                if(!btnCancel.Enabled) return;
                 // Start C-Plane login
                 clsAppLog.GetInstance.saveComLog("C-Plane Task Start", "");
                 // This runs on a thread-pool thread, so the controller's callbacks can arrive off

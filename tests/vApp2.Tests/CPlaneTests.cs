@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace vApp2.Tests
+{
+    /// <summary>
+    /// C-Plane against the VNG stand-in (CPlaneStandIn.cs), the readers' parsing rules, and a dial
+    /// through the PowerShell and rasdial stand-ins (needs root for the veth interface).
+    /// </summary>
+    public class CPlaneTests
+    {
+        const string Filters = @"{""ipv4"":""10.9.0.0"",""netmask"":""255.255.0.0""},{""ipv4"":""10.8.0.0"",""netmask"":""255.255.0.0"",""accept"":""Deny""}";
+
+        static clsCPlaneManager Start(int port, string user, string password, List<string> calls)
+        {
+            var m = new clsCPlaneManager(user, password) { userAgent = "vApp2/test" };
+            m.cPlaneManagerDidSuccess = x => calls.Add("success");
+            m.cPlaneManagerDidFailure = x => calls.Add("failure " + x.result);
+            calls.Add(m.startCPlane("localhost", port).ToString());
+            return m;
+        }
+
+        [Fact]
+        public void Handshake_GivesTunnelAndFilters()
+        {
+            using (var vng = new VngStandIn(Filters))
+            {
+                var calls = new List<string>();
+                var m = Start(vng.Port, "u1@vpn.test", "pass1234", calls);
+                Assert.Equal(new[] { "success", "True" }, calls);
+                Assert.Equal(new[] { "QUERY", "INVITE", "ACK", "INVITE", "ACK", "BYE" }, vng.Requests(6));
+                Assert.Equal("127.0.0.1", clsXMLReader.retrieveForPath(m.uplaneDic, "VNAP.Node.VNCInfo.Tunnel.DstVNS.IPv4"));
+                var filters = (List<Dictionary<string, object>>)clsXMLReader.retrieveForPath(m.uplaneDic, "VNAP.Node.VNCInfo.Filter");
+                Assert.Equal("Deny", clsXMLReader.retrieveForPath(filters[1], "Layer3.Accept"));
+            }
+        }
+
+        [Theory]
+        [InlineData("banned@vpn.test", "pass1234", false, EnumCPlaneManagerResult.UserForbidden, "INVITE,ACK")]
+        [InlineData("nobody@vpn.test", "pass1234", false, EnumCPlaneManagerResult.UserNotFound, "INVITE,ACK,INVITE,ACK")]
+        [InlineData("u1@vpn.test", "wrong999", false, EnumCPlaneManagerResult.UserAuthFailure, "INVITE,ACK,INVITE,ACK")]
+        [InlineData("u1@vpn.test", "pass1234", true, EnumCPlaneManagerResult.ServerIsBusy, "INVITE,ACK,INVITE,ACK")]
+        public void Refusal_GivesItsResult_AfterTheAck(string user, string password, bool busy, EnumCPlaneManagerResult result, string requests)
+        {
+            using (var vng = new VngStandIn(busy: busy))
+            {
+                var calls = new List<string>();
+                Start(vng.Port, user, password, calls);
+                Assert.Equal(new[] { "failure " + result, "False" }, calls);
+                var expected = ("QUERY," + requests).Split(',');
+                Assert.Equal(expected, vng.Requests(expected.Length));
+            }
+        }
+
+        [Fact]
+        public void NoServer_IsTimeout()
+        {
+            var calls = new List<string>();
+            Start(VngStandIn.FreePort(), "u1@vpn.test", "pass1234", calls);
+            Assert.Equal(new[] { "failure Timeout", "False" }, calls);
+        }
+
+        [Fact]
+        public void Response_SplitsStatusHeadersAndBody()
+        {
+            var r = new clsVappCPlaneResponseReader();
+            r.parseResponse("SIP/2.0 407 Proxy Authentication Required\r\nTo: <sip:vns@a>;tag=1\r\nno colon\r\nCSeq: 1 INVITE\r\n\r\n<a>1</a>");
+            Assert.Equal("407", r.statusCode);
+            Assert.Equal(new[] { "To", "CSeq" }, r.headerDic.Keys);
+            Assert.Equal(" <sip:vns@a>;tag=1", r.headerDic["To"]);
+            Assert.Equal("<a>1</a>", r.body);
+            r.parseResponse("SIP/2.0 200 OK\r\nTo: x");
+            Assert.Null(r.body);
+        }
+
+        [Fact]
+        public void ProxyAuthenticate_KeepsKeyValuePairs()
+        {
+            var r = new clsVappCPlaneF2ResponseReader();
+            Ui.Call(r, "setAuthenticateValue", @" Digest realm=""vpn.test"", nonce=""ab12"", stale, qop=""auth""");
+            Assert.Equal(new Dictionary<string, string> { { "realm", "vpn.test" }, { "nonce", "ab12" }, { "qop", "auth" } }, r.authenticate);
+        }
+
+        [Fact]
+        public void TunnelXml_OneFilterIsWrapped_DefaultNameReplaced()
+        {
+            var m = new clsCPlaneManager("u1@vpn.test", "pass1234");
+            m.uplaneDic = clsXMLReader.dictionaryForXMLString("<VNAP><Node><VNCInfo><Tunnel><Cug><Description>" +
+                Properties.Settings.Default.CPLANE_DEFAULT_CUG_DESCRIPTION + "</Description></Cug><DstVNS><IPv4>127.0.0.1</IPv4><Port>1701</Port></DstVNS>" +
+                "<Auth><ID>i</ID><Key>k</Key></Auth><Crypt><SharedKey>s</SharedKey></Crypt></Tunnel>" +
+                "<Filter><Layer3><IPv4>10.9.0.0</IPv4><Netmask>255.255.0.0</Netmask></Layer3></Filter></VNCInfo></Node></VNAP>");
+            var c = new clsVappConnectionController();
+            c.cPlaneManagerDidSuccess(m);
+            Assert.Equal(Properties.Settings.Default.CPLANE_SUBSTITUTE_CUG_DESCRIPTION, c.cplaneResult.name);
+            Assert.Equal("255.255.0.0", clsXMLReader.retrieveForPath(c.cplaneResult.filter.Single(), "Layer3.Netmask"));
+        }
+
+        [Fact]
+        public void Connect_StoresProfileDialsAndHangsUp()
+        {
+            string stubDir = Path.Combine(Path.GetTempPath(), "vapp2-cplane-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            using (var vng = new VngStandIn())
+            {
+                Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", stubDir);
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(VngStandIn.Root, "stubs/bin") + ":" + path);
+                try
+                {
+                    var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
+                    var calls = new List<string>();
+                    c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
+                    c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
+                    c.startConnection();
+                    Assert.Equal(new[] { "finish" }, calls);
+                    Assert.Contains("L2tpPsk=psk42", File.ReadAllLines(Path.Combine(stubDir, "vpn/u1@vpn.test.conf")));
+                    Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                    c.closeVpnConnection(true);
+                    Assert.False(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", null);
+                    VngStandIn.Run("ip", "link del u1@vpn.test");
+                    if (Directory.Exists(stubDir)) Directory.Delete(stubDir, true);
+                }
+            }
+        }
+    }
+}

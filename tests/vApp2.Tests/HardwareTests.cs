@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Specialized;
+using vApp2.Properties;
+using Xunit;
+
+namespace vApp2.Tests
+{
+    // The hardware ID rules of clsVappHardwareAuthUtils, with this machine's hardware described to the WMI stand-in
+    // by VAPP2_BIOS_UUID and VAPP2_DISK_SERIAL.
+    public class HardwareTests
+    {
+        const string Uuid = "4C4C4544-0042-3510-8051-B4C04F564433";
+        const string Serial = "WD-WCC4N0123456";
+
+        static clsVappHardwareAuthUtils Read(string uuid, string serial)
+        {
+            string oldUuid = Environment.GetEnvironmentVariable("VAPP2_BIOS_UUID");
+            string oldSerial = Environment.GetEnvironmentVariable("VAPP2_DISK_SERIAL");
+            Environment.SetEnvironmentVariable("VAPP2_BIOS_UUID", uuid);
+            Environment.SetEnvironmentVariable("VAPP2_DISK_SERIAL", serial);
+            try
+            {
+                return clsVappHardwareAuthUtils.Get();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VAPP2_BIOS_UUID", oldUuid);
+                Environment.SetEnvironmentVariable("VAPP2_DISK_SERIAL", oldSerial);
+            }
+        }
+
+        [Fact]
+        public void ValidHardwareGivesSixteenHexIdThatFollowsTheSerial()
+        {
+            clsVappHardwareAuthUtils hardware = Read(Uuid, Serial);
+
+            Assert.Equal(Serial, hardware.DiskSerialNumber);
+            Assert.True(hardware.HasEnoughInformation());
+            Assert.Matches("^[0-9a-f]{16}$", hardware.ComputeHash());
+            Assert.NotEqual(hardware.ComputeHash(), Read(Uuid, Serial + "7").ComputeHash());
+        }
+
+        [Fact]
+        public void BlacklistedUuidWithoutSerialIsCode18AndNoId()
+        {
+            clsVappHardwareAuthUtils hardware = Read(Guid.Empty.ToString(), null);
+
+            Assert.Equal(18, hardware.GetErrorCode());
+            Assert.False(hardware.HasEnoughInformation());
+            Assert.Throws<InvalidOperationException>(() => hardware.ComputeHash());
+        }
+
+        [Fact]
+        public void BlacklistedUuidWithGoodSerialIsEnoughAndStillHashed()
+        {
+            clsVappHardwareAuthUtils hardware = Read("FFFFFFFF-FFFF-FFFF-FFFF-FFFFFFFFFFFF", Serial);
+
+            Assert.Equal(2, hardware.GetErrorCode());
+            Assert.True(hardware.HasEnoughInformation());
+            Assert.NotEqual(Read(null, Serial).ComputeHash(), hardware.ComputeHash());
+        }
+
+        [Fact]
+        public void ShortSerialIsCode32()
+        {
+            Assert.Equal(32, Read(Uuid, "12345").GetErrorCode());
+        }
+
+        [Fact]
+        public void MissingUuidIsCode1()
+        {
+            Assert.Equal(1, Read(null, Serial).GetErrorCode());
+        }
+
+        [Fact]
+        public void PreferencesTurnHardwareAuthOffWhenNoIdIsStored()
+        {
+            Settings settings = Settings.Default;
+            bool enabled = settings.enableHardwareAuth;
+            string id = settings.HardwareInformation;
+            StringCollection accounts = settings.Accounts;
+            var location = settings.PreferencesWindowLocation;
+            try
+            {
+                settings.enableHardwareAuth = true;
+                settings.HardwareInformation = "";
+                settings.Accounts = new StringCollection { "Test\tu1@vpn.test\t" };
+
+                using (var window = new frmVappPreferencesWindow())
+                {
+                    window.Show();
+                    Assert.False(clsVappUserPreferences.GetInstance.hardwareAuthenticationIsEnabled);
+                    window.Close();
+                }
+            }
+            finally
+            {
+                settings.enableHardwareAuth = enabled;
+                settings.HardwareInformation = id;
+                settings.Accounts = accounts;
+                settings.PreferencesWindowLocation = location;
+                settings.Save();
+            }
+        }
+    }
+}

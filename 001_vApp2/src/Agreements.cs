@@ -428,7 +428,7 @@ namespace vApp2
                         {
                             clsAppLog.GetInstance.saveOpeLog("NAT Traversal Setting", "ServiceError");
                             frmVappAlertWindow.showErrorMessage(Resources.Msg_FailedNatTraversal);
-                            this.chkNat.Checked = NatStatus;
+                            this.chkNat.Checked = NatStatus = false;
                             return;
                         }
                     }

@@ -102,6 +102,7 @@ namespace vApp2
         /// </summary>
         private static PipeSecurity CreateSystemIOPipeSecurity()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return null;
             PipeSecurity pipeSecurity = new PipeSecurity();
 
             // Allow authenticated users read and write access to the pipe.

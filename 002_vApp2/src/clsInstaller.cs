@@ -79,6 +79,7 @@ namespace vApp2
         {
             var key = OpenRegistry(@"SYSTEM\CurrentControlSet\Services\PolicyAgent", true);
             key.SetValue("AssumeUDPEncapsulationContextOnSendRule", value);
+            key.Close();
         }
     }
 

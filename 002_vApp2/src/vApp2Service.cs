@@ -141,6 +141,7 @@ namespace vApp2
 
         private static System.IO.Pipes.PipeSecurity CreateSystemIOPipeSecurity()
         {
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return null;
             var security = new System.IO.Pipes.PipeSecurity();
 
             var allowEveryoneRule = new System.IO.Pipes.PipeAccessRule(

@@ -26,10 +26,10 @@ namespace vApp2.Tests
         readonly string config = Path.GetTempFileName();
         readonly List<string> lines = new List<string>();
 
-        public VngStandIn(string filters = "", bool busy = false)
+        public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts)
         {
             if (!cert.Value) throw new InvalidOperationException("make-cert.sh failed");
-            File.WriteAllText(config, "{" + Accounts + @",""tunnel"":{" + Tunnel + @",""filters"":[" + filters + "]}}");
+            File.WriteAllText(config, "{" + accounts + @",""tunnel"":{" + Tunnel + @",""filters"":[" + filters + "]}}");
             var psi = new ProcessStartInfo("python3", string.Format("\"{0}\" --port 0 --config \"{1}\"{2}",
                 Path.Combine(Root, "stubs/vng/vng.py"), config, busy ? " --busy" : ""))
             { UseShellExecute = false, RedirectStandardOutput = true };

@@ -102,5 +102,34 @@ namespace vApp2.Tests
                 settings.Save();
             }
         }
+
+        [Fact]
+        public void HardwareBoundAccountConnectsOnlyWithThisMachinesId()
+        {
+            string id = Read(Uuid, Serial).ComputeHash();
+            var prefs = clsVappUserPreferences.GetInstance;
+            string accounts = @"""realm"":""vpn.test"",""accounts"":[{""user"":""hw@vpn.test"",""secret"":""pass1234"",""hardware_id"":""" + id + @"""}]";
+            using (var vng = new VngStandIn(accounts: accounts))
+            {
+                var results = new System.Collections.Generic.List<EnumCPlaneManagerResult>();
+                try
+                {
+                    foreach (var (enabled, stored) in new[] { (true, id), (true, "0123456789abcdef"), (false, id) })
+                    {
+                        prefs.hardwareAuthenticationIsEnabled = enabled;
+                        prefs.hardwareInformation = stored;
+                        var m = new clsCPlaneManager("hw@vpn.test", "pass1234") { userAgent = "vApp2/test" };
+                        m.startCPlane("localhost", vng.Port);
+                        results.Add(m.result);
+                    }
+                }
+                finally
+                {
+                    prefs.hardwareAuthenticationIsEnabled = false;
+                    prefs.hardwareInformation = "";
+                }
+                Assert.Equal(new[] { EnumCPlaneManagerResult.Success, EnumCPlaneManagerResult.UserAuthFailure, EnumCPlaneManagerResult.UserAuthFailure }, results.ToArray());
+            }
+        }
     }
 }

@@ -26,12 +26,12 @@ namespace vApp2.Tests
         readonly string config = Path.GetTempFileName();
         readonly List<string> lines = new List<string>();
 
-        public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts)
+        public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts, int delay = 0)
         {
             if (!cert.Value) throw new InvalidOperationException("make-cert.sh failed");
             File.WriteAllText(config, "{" + accounts + @",""tunnel"":{" + Tunnel + @",""filters"":[" + filters + "]}}");
             var psi = new ProcessStartInfo("python3", string.Format("\"{0}\" --port 0 --config \"{1}\"{2}",
-                Path.Combine(Root, "stubs/vng/vng.py"), config, busy ? " --busy" : ""))
+                Path.Combine(Root, "stubs/vng/vng.py"), config, (busy ? " --busy" : "") + (delay > 0 ? " --delay " + delay : "")))
             { UseShellExecute = false, RedirectStandardOutput = true };
             process = Process.Start(psi);
             var started = new ManualResetEventSlim();

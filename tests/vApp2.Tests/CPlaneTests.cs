@@ -129,5 +129,94 @@ namespace vApp2.Tests
                 }
             }
         }
+
+        [Fact]
+        public void Cancel_StopsTheHandshake()
+        {
+            using (var vng = new VngStandIn(delay: 2))
+            {
+                var calls = new List<string>();
+                var m = new clsCPlaneManager("u1@vpn.test", "pass1234") { userAgent = "vApp2/test" };
+                m.cPlaneManagerDidCancel = x => calls.Add("cancel");
+                m.cPlaneManagerDidFailure = x => calls.Add("failure " + x.result);
+                var run = System.Threading.Tasks.Task.Run(() => m.startCPlane("localhost", vng.Port));
+                System.Threading.Thread.Sleep(1000);
+                m.cancel();
+                Assert.False(run.Result);
+                Assert.Equal(new[] { "cancel" }, calls);
+                Assert.DoesNotContain("INVITE", vng.Requests(1));
+            }
+        }
+
+        /// <summary>Connect, Disconnect and a lost connection from the main window, as the user runs them.</summary>
+        [Fact]
+        public void MainWindow_ConnectsDisconnectsAndNoticesALostConnection()
+        {
+            string stubDir = Path.Combine(Path.GetTempPath(), "vapp2-main-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string path = Environment.GetEnvironmentVariable("PATH");
+            var settings = Properties.Settings.Default;
+            var prefs = clsVappUserPreferences.GetInstance;
+            prefs.accounts = new List<clsVappUserAccount> { new clsVappUserAccount("Office", "u1@vpn.test") };
+            prefs.defaultAccountIndex = 0;
+            var windows = new List<string>();
+            using (var vng = new VngStandIn())
+            {
+                Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", stubDir);
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(VngStandIn.Root, "stubs/bin") + ":" + path);
+                settings["CPLANE_VNG_PORT"] = vng.Port;
+                settings["NetworkChangeTimer"] = 300;
+                try
+                {
+                    Ui.Run(() =>
+                    {
+                        using (var main = new frmVappMainView())
+                        {
+                            main.Show();
+                            var connect = Ui.Get<System.Windows.Forms.Button>(main, "btnConnect");
+                            Ui.Call(main, "connect");
+                            Assert.False(connect.Visible);
+                            Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                            Ui.Click(main, "btnDisconnect");
+                            Assert.True(connect.Visible);
+                            Assert.False(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+
+                            Ui.Call(main, "connect");
+                            VngStandIn.Run("ip", "link del u1@vpn.test");
+                            for (int i = 0; i < 100 && !connect.Visible; i++)
+                            {
+                                System.Windows.Forms.Application.DoEvents();
+                                System.Threading.Thread.Sleep(50);
+                            }
+                            Assert.True(connect.Visible);
+                            main.Close();
+                        }
+                    }, f =>
+                    {
+                        windows.Add(f.Name);
+                        if (f is frmVappPasswordWindow)
+                        {
+                            Ui.Get<System.Windows.Forms.TextBox>(f, "txtPassword").Text = "pass1234";
+                            Ui.Click(f, "btnOk");
+                        }
+                        else if (f is frmVappAlertWindow)
+                        {
+                            windows.Add(Ui.Message(f));
+                            f.DialogResult = System.Windows.Forms.DialogResult.OK;
+                        }
+                    });
+                }
+                finally
+                {
+                    settings["CPLANE_VNG_PORT"] = 5061;
+                    settings["NetworkChangeTimer"] = 5000;
+                    Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", null);
+                    VngStandIn.Run("ip", "link del u1@vpn.test");
+                    if (Directory.Exists(stubDir)) Directory.Delete(stubDir, true);
+                }
+            }
+            Assert.Equal(new[] { "frmVappPasswordWindow", "frmVappConnectionWindow", "frmVappPasswordWindow", "frmVappConnectionWindow",
+                "frmVappAlertWindow", Properties.Resources.Msg_FailedNetDisconnect }, windows);
+        }
     }
 }

@@ -218,11 +218,11 @@ namespace vApp2.Tests
         {
             string shown = null;
             var controller = new clsVappNetworkStatusLogController();
-            Ui.Run(() => controller.execute(), f => { shown = f.Controls.Cast<Control>().Select(c => c.Text).FirstOrDefault(t => t.Contains("NWLog")) ?? ""; f.Close(); });
+            Ui.Run(() => controller.execute(), f => { shown = Ui.Message(f); f.Close(); });
             string text = File.ReadAllText(controller.filePath);
             Assert.Contains("Name: lo", text);
             Assert.Contains("TCP:", text);
-            Assert.NotNull(shown);
+            Assert.Equal(string.Format(Resources.Msg_SavedNetworkLog, controller.filePath), shown);
         }
 
         [Fact]

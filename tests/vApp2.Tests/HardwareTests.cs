@@ -131,5 +131,39 @@ namespace vApp2.Tests
                 Assert.Equal(new[] { EnumCPlaneManagerResult.Success, EnumCPlaneManagerResult.UserAuthFailure, EnumCPlaneManagerResult.UserAuthFailure }, results.ToArray());
             }
         }
+
+        [Fact]
+        public void HardwareInformationWindowShowsTheIdOrTheErrorCode()
+        {
+            string oldUuid = Environment.GetEnvironmentVariable("VAPP2_BIOS_UUID");
+            string oldSerial = Environment.GetEnvironmentVariable("VAPP2_DISK_SERIAL");
+            string id = Read(Uuid, Serial).ComputeHash();
+            var shown = new System.Collections.Generic.List<string>();
+            var messages = new System.Collections.Generic.List<string>();
+            try
+            {
+                foreach (var (uuid, serial) in new[] { (Uuid, Serial), (Guid.Empty.ToString(), (string)null) })
+                {
+                    Environment.SetEnvironmentVariable("VAPP2_BIOS_UUID", uuid);
+                    Environment.SetEnvironmentVariable("VAPP2_DISK_SERIAL", serial);
+                    Ui.Run(() =>
+                    {
+                        using (var window = frmVappHardwareInformationWindow.getHardInfo)
+                        {
+                            window.Show();
+                            shown.Add(Ui.Get<System.Windows.Forms.TextBox>(window, "txtId").Text + " " + Ui.Get<System.Windows.Forms.Button>(window, "btnSave").Enabled);
+                            window.Close();
+                        }
+                    }, f => { messages.Add(Ui.Message(f)); f.Close(); });
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("VAPP2_BIOS_UUID", oldUuid);
+                Environment.SetEnvironmentVariable("VAPP2_DISK_SERIAL", oldSerial);
+            }
+            Assert.Equal(new[] { id + " True", " False" }, shown);
+            Assert.Equal(new[] { Properties.Resources.Msg_FailedCouldNotGetHardwareIdentifier + " (18)" }, messages);
+        }
     }
 }

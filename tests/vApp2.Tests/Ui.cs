@@ -73,10 +73,11 @@ namespace vApp2.Tests
             Get<Button>(f, button).PerformClick();
         }
 
-        /// <summary>The text of the window's message label (alert and confirmation windows).</summary>
+        /// <summary>The message of an alert or confirmation window, or of a MessageBox (Mono keeps it in msgbox_text).</summary>
         public static string Message(Form f)
         {
-            return Get<Label>(f, "lblMessage").Text;
+            var label = f.GetType().GetField("lblMessage", BindingFlags.Instance | BindingFlags.NonPublic);
+            return label != null ? ((Label)label.GetValue(f)).Text : Get<string>(f, "msgbox_text");
         }
     }
 }

@@ -56,6 +56,7 @@ namespace vApp2
 
             ctx.standardOutput = proc.StandardOutput.ReadToEnd();
             ctx.standardError = proc.StandardError.ReadToEnd();
+            proc.WaitForExit();
             ctx.exitCode = proc.ExitCode;
 
             proc.Close();

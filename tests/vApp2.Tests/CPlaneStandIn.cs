@@ -24,25 +24,29 @@ namespace vApp2.Tests
         public int Port { get; private set; }
         readonly Process process;
         readonly string config = Path.GetTempFileName();
-        readonly List<string> lines = new List<string>();
+        readonly string log = Path.GetTempFileName();
 
         public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts, int delay = 0)
         {
             if (!cert.Value) throw new InvalidOperationException("make-cert.sh failed");
             File.WriteAllText(config, "{" + accounts + @",""tunnel"":{" + Tunnel + @",""filters"":[" + filters + "]}}");
-            var psi = new ProcessStartInfo("python3", string.Format("\"{0}\" --port 0 --config \"{1}\"{2}",
-                Path.Combine(Root, "stubs/vng/vng.py"), config, (busy ? " --busy" : "") + (delay > 0 ? " --delay " + delay : "")))
-            { UseShellExecute = false, RedirectStandardOutput = true };
-            process = Process.Start(psi);
-            var started = new ManualResetEventSlim();
-            process.OutputDataReceived += (s, e) =>
+            // The stand-in's output goes to a file: pipes to child processes are best avoided in Mono's test host.
+            process = Process.Start(new ProcessStartInfo("sh", string.Format("-c 'exec python3 \"{0}\" --port 0 --config \"{1}\"{2} > \"{3}\"'",
+                Path.Combine(Root, "stubs/vng/vng.py"), config, (busy ? " --busy" : "") + (delay > 0 ? " --delay " + delay : ""), log))
+            { UseShellExecute = false });
+            for (int i = 0; i < 100 && Port == 0; i++)
             {
-                if (e.Data == null) return;
-                lock (lines) lines.Add(e.Data);
-                if (e.Data.StartsWith("listening on port ")) { Port = int.Parse(e.Data.Split(' ')[3]); started.Set(); }
-            };
-            process.BeginOutputReadLine();
-            if (!started.Wait(TimeSpan.FromSeconds(10))) throw new TimeoutException("VNG stand-in did not start");
+                Thread.Sleep(100);
+                var line = Lines().FirstOrDefault(l => l.StartsWith("listening on port "));
+                if (line != null) Port = int.Parse(line.Split(' ')[3]);
+            }
+            if (Port == 0) throw new TimeoutException("VNG stand-in did not start");
+        }
+
+        string[] Lines()
+        {
+            using (var f = new FileStream(log, FileMode.OpenOrCreate, FileAccess.Read, FileShare.ReadWrite))
+                return new StreamReader(f).ReadToEnd().Split('\n');
         }
 
         /// <summary>The methods of the requests read so far ("QUERY" for QUERY IP), waiting up to 3 s for count of them.</summary>
@@ -54,22 +58,25 @@ namespace vApp2.Tests
 
         string[] Received()
         {
-            lock (lines) return lines.Where(l => l.StartsWith("<- ")).Select(l => l.Split(' ')[1]).ToArray();
+            return Lines().Where(l => l.StartsWith("<- ")).Select(l => l.Split(' ')[1]).ToArray();
         }
 
         public void Dispose()
         {
             if (!process.HasExited) process.Kill();
             process.WaitForExit();
+            process.Dispose();
             File.Delete(config);
+            File.Delete(log);
         }
 
         public static int Run(string file, string args)
         {
-            var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true });
-            p.StandardOutput.ReadToEnd();
-            p.WaitForExit();
-            return p.ExitCode;
+            using (var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false }))
+            {
+                p.WaitForExit();
+                return p.ExitCode;
+            }
         }
 
         public static int FreePort()

@@ -86,12 +86,15 @@ namespace vApp2.Tests
                 settings.HardwareInformation = "";
                 settings.Accounts = new StringCollection { "Test\tu1@vpn.test\t" };
 
-                using (var window = new frmVappPreferencesWindow())
+                Ui.Run(() =>
                 {
-                    window.Show();
-                    Assert.False(clsVappUserPreferences.GetInstance.hardwareAuthenticationIsEnabled);
-                    window.Close();
-                }
+                    using (var window = new frmVappPreferencesWindow())
+                    {
+                        window.Show();
+                        window.Close();
+                    }
+                });
+                Assert.False(clsVappUserPreferences.GetInstance.hardwareAuthenticationIsEnabled);
             }
             finally
             {

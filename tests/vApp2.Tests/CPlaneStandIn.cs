@@ -95,4 +95,29 @@ namespace vApp2.Tests
             return dir.FullName;
         }
     }
+
+    /// <summary>
+    /// What a dial needs around it: stubs/bin (rasdial.exe) first on PATH and a fresh stand-in state folder; afterwards
+    /// both are restored and the dialled interface u1@vpn.test is removed.
+    /// </summary>
+    sealed class DialEnvironment : IDisposable
+    {
+        public readonly string StubDir = Path.Combine(Path.GetTempPath(), "vapp2-dial-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+        readonly string path = Environment.GetEnvironmentVariable("PATH");
+        readonly string stubDir = Environment.GetEnvironmentVariable("VAPP2_STUB_DIR");
+
+        public DialEnvironment()
+        {
+            Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", StubDir);
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(VngStandIn.Root, "stubs/bin") + ":" + path);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("PATH", path);
+            Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", stubDir);
+            VngStandIn.Run("ip", "link del u1@vpn.test");
+            if (Directory.Exists(StubDir)) Directory.Delete(StubDir, true);
+        }
+    }
 }

@@ -101,32 +101,19 @@ namespace vApp2.Tests
         [Fact]
         public void Connect_StoresProfileDialsAndHangsUp()
         {
-            string stubDir = Path.Combine(Path.GetTempPath(), "vapp2-cplane-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            string path = Environment.GetEnvironmentVariable("PATH");
             using (var vng = new VngStandIn())
+            using (var dial = new DialEnvironment())
             {
-                Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", stubDir);
-                Environment.SetEnvironmentVariable("PATH", Path.Combine(VngStandIn.Root, "stubs/bin") + ":" + path);
-                try
-                {
-                    var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
-                    var calls = new List<string>();
-                    c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
-                    c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
-                    c.startConnection();
-                    Assert.Equal(new[] { "finish" }, calls);
-                    Assert.Contains("L2tpPsk=psk42", File.ReadAllLines(Path.Combine(stubDir, "vpn/u1@vpn.test.conf")));
-                    Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
-                    c.closeVpnConnection(true);
-                    Assert.False(clsVpnManagement.isVpnConnect("u1@vpn.test"));
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("PATH", path);
-                    Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", null);
-                    VngStandIn.Run("ip", "link del u1@vpn.test");
-                    if (Directory.Exists(stubDir)) Directory.Delete(stubDir, true);
-                }
+                var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
+                var calls = new List<string>();
+                c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
+                c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
+                c.startConnection();
+                Assert.Equal(new[] { "finish" }, calls);
+                Assert.Contains("L2tpPsk=psk42", File.ReadAllLines(Path.Combine(dial.StubDir, "vpn/u1@vpn.test.conf")));
+                Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                c.closeVpnConnection(true);
+                Assert.False(clsVpnManagement.isVpnConnect("u1@vpn.test"));
             }
         }
 
@@ -152,17 +139,14 @@ namespace vApp2.Tests
         [Fact]
         public void MainWindow_ConnectsDisconnectsAndNoticesALostConnection()
         {
-            string stubDir = Path.Combine(Path.GetTempPath(), "vapp2-main-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            string path = Environment.GetEnvironmentVariable("PATH");
             var settings = Properties.Settings.Default;
             var prefs = clsVappUserPreferences.GetInstance;
             prefs.accounts = new List<clsVappUserAccount> { new clsVappUserAccount("Office", "u1@vpn.test") };
             prefs.defaultAccountIndex = 0;
             var windows = new List<string>();
             using (var vng = new VngStandIn())
+            using (new DialEnvironment())
             {
-                Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", stubDir);
-                Environment.SetEnvironmentVariable("PATH", Path.Combine(VngStandIn.Root, "stubs/bin") + ":" + path);
                 settings["CPLANE_VNG_PORT"] = vng.Port;
                 settings["NetworkChangeTimer"] = 300;
                 try
@@ -209,10 +193,6 @@ namespace vApp2.Tests
                 {
                     settings["CPLANE_VNG_PORT"] = 5061;
                     settings["NetworkChangeTimer"] = 5000;
-                    Environment.SetEnvironmentVariable("PATH", path);
-                    Environment.SetEnvironmentVariable("VAPP2_STUB_DIR", null);
-                    VngStandIn.Run("ip", "link del u1@vpn.test");
-                    if (Directory.Exists(stubDir)) Directory.Delete(stubDir, true);
                 }
             }
             Assert.Equal(new[] { "frmVappPasswordWindow", "frmVappConnectionWindow", "frmVappPasswordWindow", "frmVappConnectionWindow",

@@ -21,8 +21,7 @@ namespace vApp2.Tests
         public ServiceFixture()
         {
             savedValues = saved.Select(Environment.GetEnvironmentVariable).ToArray();
-            Root = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(Root, "vApp2.slnx"))) Root = Path.GetDirectoryName(Root.TrimEnd('/'));
+            Root = VngStandIn.Root;
 
             ServiceExe = savedValues[0] ?? Path.Combine(Root, "002_vApp2/bin/Debug/net48/vApp2Service.exe");
             if (!File.Exists(ServiceExe)) throw new FileNotFoundException("build the service first (dotnet build vApp2.slnx)", ServiceExe);

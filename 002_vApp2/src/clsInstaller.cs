@@ -73,6 +73,7 @@ namespace vApp2
                 Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine,
                     Microsoft.Win32.RegistryView.Registry64);
             Microsoft.Win32.RegistryKey registry = regkey.OpenSubKey(RegPath, writable);
+            regkey.Close();
             return registry;
         }
 
@@ -229,8 +230,8 @@ namespace vApp2
                         MACAddress = nif.GetPhysicalAddress().ToString(),
                         InterfaceId = propEx != null ? propEx.Index : 0
                     };
-                    nd.IpAddress = prop.UnicastAddresses.Where(i => i.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.First()?.Address;
-                    nd.SubnetMask = prop.UnicastAddresses.Where(i => i.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.First()?.IPv4Mask;
+                    nd.IpAddress = prop.UnicastAddresses.Where(i => i.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.FirstOrDefault()?.Address;
+                    nd.SubnetMask = prop.UnicastAddresses.Where(i => i.Address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork)?.FirstOrDefault()?.IPv4Mask;
                     // GatewayAddressesは0.0.0.0を返す場合がある
                     if (prop.GatewayAddresses.Count > 0)
                     {
@@ -285,6 +286,11 @@ namespace vApp2
             var ret = GetIpForwardTable(tablePtr, ref bufferSize, true);
             tablePtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(bufferSize);
             ret = GetIpForwardTable(tablePtr, ref bufferSize, true);
+            if (ret != 0)
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(tablePtr);
+                return new List<Ip4RouteEntry>();
+            }
             var forwardTable = ReadIPForwardTable(tablePtr);
             System.Runtime.InteropServices.Marshal.FreeHGlobal(tablePtr);
             var route4Entries = new List<Ip4RouteEntry>();
@@ -307,6 +313,7 @@ namespace vApp2
         public static int AddRoute(string name, string ipadr, string mask, string metric)
         {
             var info = GetNicInfo(name);
+            if (info == null || info.Gateway == null) return -1;
 
             var forward = new MIB_IPFORWARDROW();
             forward.dwForwardDest = BitConverter.ToUInt32(System.Net.IPAddress.Parse(ipadr).GetAddressBytes(), 0);

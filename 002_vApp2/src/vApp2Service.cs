@@ -87,6 +87,7 @@ namespace vApp2
         private async void ServerStart()
         {
             var security = CreateSystemIOPipeSecurity();
+            try
             {
                 while (true)
                 {
@@ -99,6 +100,7 @@ namespace vApp2
                         using (StreamReader reader = new StreamReader(server))
                         {
                             var message = await reader.ReadLineAsync();
+                            if (message == null) continue;
                             var splits = message.Split(',');
                             switch (splits[0].Trim())
                             {
@@ -124,18 +126,28 @@ namespace vApp2
                     }
                 }
             }
+            catch (OperationCanceledException)
+            {
+            }
         }
 
         private async void sendResponse(string message)
         {
-            using (var stream = new NamedPipeClientStream(".", "vApp2PipeResp",
-                PipeDirection.InOut, PipeOptions.Asynchronous))
+            try
             {
-                await stream.ConnectAsync(500);
-                using (var writer = new StreamWriter(stream))
+                using (var stream = new NamedPipeClientStream(".", "vApp2PipeResp",
+                    PipeDirection.InOut, PipeOptions.Asynchronous))
                 {
-                    await writer.WriteLineAsync(message);
+                    await stream.ConnectAsync(500);
+                    using (var writer = new StreamWriter(stream))
+                    {
+                        await writer.WriteLineAsync(message);
+                    }
                 }
+            }
+            catch (System.Exception ex)
+            {
+                eventLog.WriteEntry($"vApp2Service {ex.Message}");
             }
         }
 

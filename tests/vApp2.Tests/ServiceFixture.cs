@@ -14,6 +14,8 @@ namespace vApp2.Tests
     public sealed class ServiceFixture : IDisposable
     {
         public const string Interface = "u9@svc.test";
+        /// <summary>An interface with no IPv4 address, only an IPv6 one and an IPv4 route through it.</summary>
+        public const string Ipv6OnlyInterface = "u9@v6.test";
         public readonly string Root, ServiceExe, StubDir;
         readonly string[] saved = { "VAPP2_SERVICE_EXE", "VAPP2_STUB_DIR", "PATH" };
         readonly string[] savedValues;
@@ -37,6 +39,12 @@ namespace vApp2.Tests
             Ip("link add " + Interface + " type veth peer name u9@svc.peer", true);
             Ip("addr add 169.254.77.1/16 dev " + Interface, true);
             Ip("link set " + Interface + " up", true);
+
+            Ip("link del " + Ipv6OnlyInterface, false);
+            Ip("link add " + Ipv6OnlyInterface + " type veth peer name u9@v6.peer", true);
+            Ip("-6 addr add fd00:9::1/64 dev " + Ipv6OnlyInterface, true);
+            Ip("link set " + Ipv6OnlyInterface + " up", true);
+            Ip("route add 10.6.0.0/16 dev " + Ipv6OnlyInterface, true);
         }
 
         static void Ip(string args, bool mustWork)
@@ -74,6 +82,7 @@ namespace vApp2.Tests
         public void Dispose()
         {
             Ip("link del " + Interface, false);
+            Ip("link del " + Ipv6OnlyInterface, false);
             for (int i = 0; i < saved.Length; i++) Environment.SetEnvironmentVariable(saved[i], savedValues[i]);
             Directory.Delete(StubDir, true);
         }

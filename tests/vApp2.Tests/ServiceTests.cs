@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Pipes;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Reflection;
@@ -50,12 +51,15 @@ namespace vApp2.Tests
             int before = env.Log("routes.log").Length;
             Assert.Equal(0, clsService.ServiceAddRoute(ServiceFixture.Interface, "10.9.0.0", "255.255.0.0"));
             Assert.Equal(-1, clsService.ServiceAddRoute("no-such-if", "10.9.0.0", "255.255.0.0"));
+            // No IPv4 address on the interface: the gateway still comes from its route.
+            Assert.Equal(0, clsService.ServiceAddRoute(ServiceFixture.Ipv6OnlyInterface, "10.6.1.0", "255.255.255.0"));
 
             var added = env.Log("routes.log").Skip(before).ToArray();
-            Assert.Single(added);
+            Assert.Equal(2, added.Length);
             // On-link: the interface's connected route gives the gateway 0.0.0.0.
             Assert.EndsWith(string.Format("dest=10.9.0.0 mask=255.255.0.0 nexthop=0.0.0.0 ifindex={0} ifname={1} metric=50",
                 KernelIndex, ServiceFixture.Interface), added[0]);
+            Assert.Contains("dest=10.6.1.0 mask=255.255.255.0 nexthop=0.0.0.0", added[1]);
             Assert.Equal(ServiceControllerStatus.Stopped, ServiceStatus);
         }
 
@@ -67,6 +71,17 @@ namespace vApp2.Tests
             cmd.command = "Reboot,now";
             cmd.result = "";
             clsService.serviceStart();
+            // A client that sends nothing, and one that sends a command but never reads the answer, leave the service running.
+            using (var silent = new NamedPipeClientStream(".", "vApp2Pipe", PipeDirection.InOut))
+                silent.Connect(2000);
+            using (var unread = new NamedPipeClientStream(".", "vApp2Pipe", PipeDirection.InOut))
+            {
+                unread.Connect(2000);
+                var line = System.Text.Encoding.ASCII.GetBytes("Reboot,later\n");
+                unread.Write(line, 0, line.Length);
+            }
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal(ServiceControllerStatus.Running, ServiceStatus);
             clsService.serviceRunCommand();
             clsService.serviceStop();
             Assert.Equal("Command NG", cmd.result);

@@ -435,15 +435,22 @@ namespace vApp2
                     else
                     {
                         // Disable NatTraversal
+                        bool written;
                         if (clsVappUserPreferences.GetInstance.BackupAssumeUDPEncapsulationContextOnSendRule == BackupRegistryInit)
                         {
-                            clsService.ServiceSetRegistry(NatTraversalInitValue);
-                            clsAppLog.GetInstance.saveOpeLog("NAT Traversal Setting", NatTraversalInitValue.ToString());
+                            written = clsService.ServiceSetRegistry(NatTraversalInitValue);
+                            clsAppLog.GetInstance.saveOpeLog("NAT Traversal Setting", written ? NatTraversalInitValue.ToString() : "ServiceError");
                         }
                         else
                         {
-                            clsService.ServiceSetRegistry(clsVappUserPreferences.GetInstance.BackupAssumeUDPEncapsulationContextOnSendRule);
-                            clsAppLog.GetInstance.saveOpeLog("NAT Traversal Setting", clsVappUserPreferences.GetInstance.BackupAssumeUDPEncapsulationContextOnSendRule.ToString());
+                            written = clsService.ServiceSetRegistry(clsVappUserPreferences.GetInstance.BackupAssumeUDPEncapsulationContextOnSendRule);
+                            clsAppLog.GetInstance.saveOpeLog("NAT Traversal Setting", written ? clsVappUserPreferences.GetInstance.BackupAssumeUDPEncapsulationContextOnSendRule.ToString() : "ServiceError");
+                        }
+                        if (!written)
+                        {
+                            frmVappAlertWindow.showErrorMessage(Resources.Msg_FailedNatTraversal);
+                            this.chkNat.Checked = NatStatus = true;
+                            return;
                         }
                     }
 

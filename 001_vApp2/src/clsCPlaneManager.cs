@@ -405,12 +405,13 @@ namespace vApp2 {
 			EnumCPlaneResult seqResult = reader.execute();
 			clsAppLog.GetInstance.saveComLog("C-Plane F8", reader.logRecvString);
 			this.statusCode = reader.statusCode;
-			// No data is logged and recorded as ConnectionFailure, but the success callback below
-			// still runs in that case.
+			// No data is logged and reported as ConnectionFailure, without the success callback.
 			if(seqResult == EnumCPlaneResult.NoData){
 				this.result = EnumCPlaneManagerResult.ConnectionFailure;
 				clsAppLog.GetInstance.saveComLog(String.Format("C-Plane F{0}", this.seqNo), "No Data.");
 				this.result = EnumCPlaneManagerResult.ConnectionFailure;
+				this.processOnFailure();
+				return;
 			}
 				
 			// The timer and stream are closed before the success callback, so listeners cannot use
@@ -433,6 +434,7 @@ namespace vApp2 {
 			// A Failure result here means a response was read and its text is logged; anything
 			// else counts as no data.
 			if(reader.execute() == EnumCPlaneResult.Failure){
+				this.result = EnumCPlaneManagerResult.ConnectionFailure;
 				clsAppLog.GetInstance.saveComLog(String.Format("C-Plane F{0}", this.seqNo), reader.logRecvString);
 			}else{
 				this.result = EnumCPlaneManagerResult.ConnectionFailure;
@@ -481,6 +483,7 @@ namespace vApp2 {
 		/// <summary>
 		/// 終了時の処理
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		private void processOnEnd(){
 			if(seqTimer != null){
 				// The timer is stopped before it is disposed, so no new timeout callback starts.
@@ -590,10 +593,13 @@ namespace vApp2 {
 		/// </summary>
 		private void processOnFailure(){
 			// This guard makes failure handling run once: the first call sets the cancel flag
-			// through StreamFactory.cancel().
-			if(this.StreamFactory.isCancel()){ return; }
-			this.processOnEnd();
-			this.StreamFactory.cancel();
+			// through StreamFactory.cancel(), under a lock, as the timer thread and the worker can
+			// both get here.
+			lock(this){
+				if(this.StreamFactory.isCancel()){ return; }
+				this.processOnEnd();
+				this.StreamFactory.cancel();
+			}
 			if(this.cPlaneManagerDidFailure == null){ return; }
 			this.cPlaneManagerDidFailure(this);
 		}

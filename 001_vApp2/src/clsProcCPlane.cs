@@ -100,8 +100,8 @@ namespace vApp2
     /// <param name="log">内容</param>
     private void saveLog(String code, String title, String log)
     {
-      // Empty lines are dropped, so an empty log writes only the title line.
-      String[] lines = log.Split(new string[] { System.Environment.NewLine, "\n" }, StringSplitOptions.RemoveEmptyEntries);
+      // Empty lines are dropped, so an empty or null log writes only the title line.
+      String[] lines = (log ?? "").Split(new string[] { System.Environment.NewLine, "\n" }, StringSplitOptions.RemoveEmptyEntries);
       String timestamp = clsVappLog.getNowDate().ToString();
       this.strLog.AppendLine(code + ":" + timestamp + " " + title);
 

@@ -26,7 +26,7 @@ namespace vApp2
         /// </summary>
         public static void serviceStart()
         {
-            ServiceController service = new ServiceController("vApp2Service", Environment.MachineName);
+            using ServiceController service = new ServiceController("vApp2Service", Environment.MachineName);
             if (service.Status == ServiceControllerStatus.Stopped)
             {
                 service.Start();
@@ -39,7 +39,7 @@ namespace vApp2
         /// </summary>
         public static void serviceStop()
         {
-            ServiceController service = new ServiceController("vApp2Service");
+            using ServiceController service = new ServiceController("vApp2Service");
             if (service.Status == ServiceControllerStatus.Running)
             {
                 service.Stop();
@@ -49,13 +49,14 @@ namespace vApp2
 
         /// <summary>
         /// Sends serviceCmd.command on "vApp2Pipe", then serves "vApp2PipeResp" and reads one line
-        /// into serviceCmd.result. The caller blocks until both steps end.
+        /// into serviceCmd.result. The caller blocks until both steps end, or until the service
+        /// has not answered within 5 s.
         /// </summary>
         public static void serviceRunCommand()
         {
             // Windows7の通信に関するアカウント制御を避けるためすべてのユーザに許可を与える
             
-            cancelSource = new CancellationTokenSource();
+            cancelSource = new CancellationTokenSource(5000);
             token = cancelSource.Token;
 
             Task.Run(async () =>
@@ -81,6 +82,8 @@ namespace vApp2
                     using (NamedPipeServerStream pipeServer =
                         new NamedPipeServerStream("vApp2PipeResp", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous, 1024 * 16, 1024, ps, HandleInheritability.Inheritable))
                     {
+                        // Closing the pipe ends the wait where the pipe does not watch the token once waiting (Mono).
+                        token.Register(pipeServer.Dispose);
                         await pipeServer.WaitForConnectionAsync(token);
                         using (StreamReader reader = new StreamReader(pipeServer))
                         {
@@ -88,10 +91,10 @@ namespace vApp2
                         }
                     }
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is TimeoutException || token.IsCancellationRequested)
                 {
-                    // An I/O failure on either pipe stops the service, and the caller then sees
-                    // the default result.
+                    // An I/O failure on either pipe, or no answer in time, stops the service, and
+                    // the caller then sees the default result.
                     serviceStop();
                 }
             }, token).Wait();

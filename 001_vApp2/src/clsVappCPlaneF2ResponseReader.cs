@@ -37,7 +37,7 @@ namespace vApp2
         }
 
         /// <summary>
-        /// Splits on commas and then on "=". A quoted value that contains a comma or "=" is cut
+        /// Splits on commas and then on the first "=". A quoted value that contains a comma is cut
         /// short. Pairs without a value are skipped, and a later duplicate key wins.
         /// </summary>
         void setAuthenticateValue(string authenticateLine)
@@ -48,7 +48,7 @@ namespace vApp2
             for (int i = 0; i < argument.Length; ++i)
             {
                 argument[i].Trim();
-                string[] kv = argument[i].Trim().Split(new[] { @"=" }, System.StringSplitOptions.RemoveEmptyEntries);
+                string[] kv = argument[i].Trim().Split(new[] { @"=" }, 2, System.StringSplitOptions.RemoveEmptyEntries);
                 if (kv.Length < 2)
                 {
                     continue;

@@ -44,14 +44,14 @@ namespace vApp2
             clsVappCPlaneContext cc = this.cplaneContext;
             string a1 = string.Format("{0}:{1}:", cc.userName, this.realm);
             a1 += this.makeDigestPassword();
-            // Logs A1 with the password masked; the hashed values below are logged as they are.
+            // Logs A1 with the password masked, and the response input with A1's hash masked.
             clsVappLog.VappLog(string.Format("a1: {0}:{1}:********", cc.userName, this.realm));
             a1 = clsVappTextUtils.md5String(a1);
             string a2 = string.Format("INVITE:sip:{0}", cc.inviteUserID);
             clsVappLog.VappLog(string.Format("a2: {0}", a2));
             a2 = clsVappTextUtils.md5String(a2);
             string value = a1 + string.Format(":{0}:00000001:{1}:{2}:{3}", this.nonce, cc.cnonce, this.qop, a2);
-            clsVappLog.VappLog(string.Format("response: {0}", value));
+            clsVappLog.VappLog(string.Format("response: ********{0}", value.Substring(a1.Length)));
             return clsVappTextUtils.md5String(value);
         }
 

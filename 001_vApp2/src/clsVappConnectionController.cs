@@ -61,7 +61,7 @@ namespace vApp2
         if (clsVpnManagement.isVpnConnect(userId))
         {
           string Address = cplaneResult.host;
-          var pingOut = new Ping();
+          using var pingOut = new Ping();
           try
           {
             var reply = pingOut.Send(Address);
@@ -78,6 +78,7 @@ namespace vApp2
         }
       }
       // Clearing the field lets the next address change start a new check.
+      networkTimer.Dispose();
       networkTimer = null;
     }
 
@@ -288,17 +289,17 @@ namespace vApp2
         cugAddress = System.Net.Dns.GetHostAddresses(cplaneResult.host)[0].ToString();
 
         // Cancellation is checked again after the log flush, so a cancel arriving in between skips
-        // creating the entry.
-        if (cPlaneManager.StreamFactory.isCancel() == false && !clsVpnManagement.IsVpnConnection(userId, cugAddress))
+        // creating the entry. A cancel clears cPlaneManager, which counts as cancelled.
+        if (cPlaneManager?.StreamFactory.isCancel() == false && !clsVpnManagement.IsVpnConnection(userId, cugAddress))
         {
           clsAppLog.GetInstance.FlushAppLog();
-          if (cPlaneManager.StreamFactory.isCancel() == false)
+          if (cPlaneManager?.StreamFactory.isCancel() == false)
           {
             clsVpnManagement.createVpnConnection(userId, cugAddress, cplaneResult.sharedKey);
           }
         }
 
-        if (isSuccess && (cPlaneManager.StreamFactory.isCancel() == false))
+        if (isSuccess && (cPlaneManager?.StreamFactory.isCancel() == false))
         {
           // A nonzero return from connectVpn is treated as failure.
           int result = clsVpnManagement.connectVpn(userId, cplaneResult.authID, cplaneResult.authKey);
@@ -314,6 +315,17 @@ namespace vApp2
             this.sendCPlaneDidFailureWithResult(EnumCPlaneManagerResult.VpnConnectFailure);
             isSuccess = false;
           }
+          else if (cPlaneManager?.StreamFactory.isCancel() != false)
+          {
+            // Cancelled while dialling: the cancel was reported already, so only hang up.
+            clsVpnManagement.disconnectVpn(userId);
+            isSuccess = false;
+          }
+        }
+        else
+        {
+          // Cancelled before dialling: the cancel was reported already.
+          isSuccess = false;
         }
       }
       catch (System.Security.SecurityException)

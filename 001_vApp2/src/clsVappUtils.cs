@@ -71,7 +71,7 @@ namespace vApp2
         }
         public static List<String> listNetworkLogs
         {
-            get { return getLogsFromPath( pathCurrntLog ); }
+            get { return getLogsFromPath( pathNetworkLog ); }
         }
         public static List<String> listCommunicationLogs
         {
@@ -131,12 +131,12 @@ namespace vApp2
             Dictionary<string, string> dic = new Dictionary<string, string>();
 
             foreach( String m in args ) {
-                // A pair without '=' or with an empty value has no second element and throws; a
-                // repeated key makes Add throw.
-                string[] param_val   = m.Split( new[] { "=" }, StringSplitOptions.RemoveEmptyEntries );
+                // Split at the first '=' only; a pair without '=' gets an empty value, and a
+                // repeated key keeps its last value.
+                string[] param_val   = m.Split( new[] { "=" }, 2, StringSplitOptions.None );
 
-                string val  = clsVappTextUtils.decodeURL( param_val[1] );
-                dic.Add(param_val[0], val );
+                string val  = ( param_val.Length > 1 ) ? clsVappTextUtils.decodeURL( param_val[1] ) : "";
+                dic[param_val[0]] = val;
             }
 
             return dic;
@@ -247,7 +247,7 @@ namespace vApp2
         public static int random_int(int max)
         {
             // mx is the largest multiple of max not above Int32.MaxValue; for max 16 it is
-            // 2147483632. Values at or above it are drawn again.
+            // 2147483632. Values at or above it, or at or below -mx, are drawn again.
             int   mx = Int32.MaxValue - Int32.MaxValue % max;
             int   rnd;      // random value from RandomNumGen
             byte[] byteArray = new byte[4];
@@ -257,7 +257,7 @@ namespace vApp2
                     rand.GetBytes( byteArray );
                     rnd = BitConverter.ToInt32( byteArray, 0 );
                 }
-            } while( rnd >= mx );
+            } while( rnd >= mx || rnd <= -mx );
 
             // rnd/mx is below 1 in magnitude, so after Abs and truncation the result falls in
             // 0..max-1; for max 16 it is 0..15.
@@ -273,10 +273,12 @@ namespace vApp2
             string   resourceName  = string.Format( "vApp2.Resources.{0}", filename );
             string   text          = "";
 
-            // load templateText from filename.
-            StreamReader sr = new StreamReader( myAssembly.GetManifestResourceStream( resourceName ), Encoding.UTF8 );
-            if( sr != null ) {
-                text = sr.ReadToEnd();
+            // load templateText from filename; an unknown filename gives "".
+            Stream stream = myAssembly.GetManifestResourceStream( resourceName );
+            if( stream != null ) {
+                using( StreamReader sr = new StreamReader( stream, Encoding.UTF8 ) ) {
+                    text = sr.ReadToEnd();
+                }
             }
 
             return text;
@@ -306,9 +308,11 @@ namespace vApp2
             // execute main process.
             Process p = Process.Start( psi );
 
-            // receive output and exit code.
+            // receive output and exit code; standard error is read meanwhile, so a child that
+            // fills it does not block.
+            var standardError  = p.StandardError.ReadToEndAsync();
             ctx.standardOutput = p.StandardOutput.ReadToEnd();
-            ctx.standardError  = p.StandardError.ReadToEnd();
+            ctx.standardError  = standardError.Result;
             p.WaitForExit();
             ctx.exitCode       = p.ExitCode;
 

@@ -67,6 +67,8 @@ namespace vApp2
                 command.AddParameter("Force", true);
                 powerShell.Commands = command;
                 powerShell.Invoke();
+                // A rejected profile is reported as an error record, not as an exception.
+                if (powerShell.HadErrors) throw new RuntimeException("Add-VpnConnection failed: " + accountName);
 
             }
 

@@ -216,16 +216,15 @@ namespace vApp2
                     case XmlNodeType.Text:
 
                         // The text "true" or "false", whether it came from a JSON bool or a JSON
-                        // string, becomes a bool, and Add throws if the name repeats. Any other
-                        // value overwrites.
+                        // string, becomes a bool. A repeated name overwrites, as for any other value.
                         switch (reader.Value)
                         {
                             case "true":
-                                dic.Add(key, true);
+                                dic[key] = true;
                                 break;
 
                             case "false":
-                                dic.Add(key, false);
+                                dic[key] = false;
                                 break;
 
                             default:

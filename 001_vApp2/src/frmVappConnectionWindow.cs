@@ -155,6 +155,16 @@ namespace vApp2 {
         /// <param name="sender"></param>
         /// <param name="resultCode"></param>
         public void connectionControllerFailed(clsVappConnectionController sender,EnumCPlaneManagerResult resultCode) {
+            // Raised on the connecting task's thread: the alert and the result belong to the UI thread.
+            try {
+                if(InvokeRequired) {
+                    this.Invoke(new MethodInvoker(() => connectionControllerFailed(sender, resultCode)));
+                    return;
+                }
+            }
+            catch {
+                return;
+            }
             // The message is shown before DialogResult is set, so the dialog stays open behind the
             // alert. Any non-OK result makes the main view treat the attempt as failed.
             frmVappAlertWindow.showErrorMessage(messageForCPlaneWithResultCode(resultCode));
@@ -174,6 +184,16 @@ namespace vApp2 {
         }
 
         private void completeWindowDidEnd() {
+            // Raised on the connecting task's thread: the result belongs to the UI thread.
+            try {
+                if(InvokeRequired) {
+                    this.Invoke(new MethodInvoker(completeWindowDidEnd));
+                    return;
+                }
+            }
+            catch {
+                return;
+            }
             // Result : C-Plane通信終了
             this.DialogResult=DialogResult.OK;
         }

@@ -63,6 +63,9 @@ namespace vApp2 {
             catch {
                 return;
             }
+            // A drop reported by a controller that is no longer the live one (after Disconnect or a
+            // reconnect) is ignored.
+            if(controller!=this.controller) return;
             //通信遮断
             this.controller.closeVpnConnection(false);
             // Returns the UI to the not-connected state before telling the user.
@@ -137,7 +140,7 @@ namespace vApp2 {
         }
 
         private Boolean inputPassword() {
-            var p = new frmVappPasswordWindow();
+            using var p = new frmVappPasswordWindow();
             var r = p.ShowDialog();
             if(r!=System.Windows.Forms.DialogResult.OK)
                 return false;
@@ -249,7 +252,7 @@ namespace vApp2 {
         private void mnuCommunicationTest_Click(object sender,System.EventArgs e) {
             // ログ 通信テスト画面 起動開始
             clsAppLog.GetInstance.saveOpeLog("Communication Test Open", "");
-            frmVappCommunicationTesterWindow p=new frmVappCommunicationTesterWindow();
+            using frmVappCommunicationTesterWindow p=new frmVappCommunicationTesterWindow();
             p.ShowDialog();
         }
 

@@ -2,7 +2,8 @@
 // cmdlets vApp2 calls over a profile store, one file per profile, $VAPP2_STUB_DIR/vpn/<Name>.conf
 // (default ~/.vapp2-stubs), holding "Parameter=Value" lines (arrays joined by ",").
 //   Add-VpnConnection  stores every parameter given; -Force replaces a profile of the same name
-//                      (without it an existing one is kept, as the cmdlet's error leaves it);
+//                      (without it an existing one is kept and HadErrors set, as the cmdlet's
+//                      non-terminating error leaves it);
 //                      -PassThru returns the stored profile.
 //   Get-VpnConnection  returns every stored profile (Name, ServerAddress, ...).
 // Any other command throws CommandNotFoundException, as PowerShell does.
@@ -23,14 +24,18 @@ namespace System.Management.Automation
 
         public PowerShell AddCommand(string cmdlet) { Commands.AddCommand(cmdlet); return this; }
 
+        /// <summary>Whether the last Invoke wrote an error record (a non-terminating error).</summary>
+        public bool HadErrors { get; private set; }
+
         public Collection<PSObject> Invoke()
         {
             var output = new Collection<PSObject>();
+            HadErrors = false;
             foreach (var command in Commands.commands)
             {
                 switch (command.Key)
                 {
-                    case "Add-VpnConnection": AddVpnConnection(command.Value, output); break;
+                    case "Add-VpnConnection": HadErrors |= !AddVpnConnection(command.Value, output); break;
                     case "Get-VpnConnection": GetVpnConnection(output); break;
                     default: throw new CommandNotFoundException(command.Key);
                 }
@@ -50,18 +55,20 @@ namespace System.Management.Automation
             return dir;
         }
 
-        static void AddVpnConnection(List<KeyValuePair<string, object>> parameters, Collection<PSObject> output)
+        /// <summary>False when the profile exists and -Force is not given (the cmdlet's error record).</summary>
+        static bool AddVpnConnection(List<KeyValuePair<string, object>> parameters, Collection<PSObject> output)
         {
             var values = parameters.ToDictionary(p => p.Key, p => p.Value, StringComparer.OrdinalIgnoreCase);
             object name;
             if (!values.TryGetValue("Name", out name) || !values.ContainsKey("ServerAddress"))
                 throw new ArgumentException("Add-VpnConnection needs -Name and -ServerAddress.");
             string file = Path.Combine(StoreDir(), name + ".conf");
-            if (File.Exists(file) && !IsSet(values, "Force")) return;
+            if (File.Exists(file) && !IsSet(values, "Force")) return false;
             File.WriteAllLines(file, parameters
                 .Where(p => !p.Key.Equals("Force", StringComparison.OrdinalIgnoreCase) && !p.Key.Equals("PassThru", StringComparison.OrdinalIgnoreCase))
                 .Select(p => p.Key + "=" + Text(p.Value)));
             if (IsSet(values, "PassThru")) output.Add(Read(file));
+            return true;
         }
 
         static void GetVpnConnection(Collection<PSObject> output)

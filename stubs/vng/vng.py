@@ -4,11 +4,12 @@ exchange that vApp2's request factories and response readers define (QUERY IP, I
 digest challenge, ACK, BYE). Accounts and tunnel data come from a JSON config (vng.json beside
 this file by default). Each reply goes out in one write, as the client reads one reply per read.
 
-    vng.py [--config FILE] [--port N] [--busy] [--delay SECONDS] [--cert PEM --key PEM]
+    vng.py [--config FILE] [--port N] [--busy] [--delay SECONDS] [--hang-up-on-bye] [--cert PEM --key PEM]
 
 --port 0 takes a free port; the port is printed as "listening on port N". --busy answers every
 authenticated INVITE with 486. --delay waits before each reply (a slow server, to cancel during
-the handshake). The certificate is the one make-cert.sh writes under $VAPP2_STUB_DIR/vng.
+the handshake). --hang-up-on-bye closes the connection instead of answering BYE. The certificate
+is the one make-cert.sh writes under $VAPP2_STUB_DIR/vng.
 
 Config: {"realm", "accounts": [{"user", "secret", "forbidden"?, "hardware_id"?}], "tunnel":
 {"description", "address", "port", "sip_uri", "shared_key", "filters"?: [{"ipv4", "netmask",
@@ -89,6 +90,8 @@ class Session:
         if method == "ACK":
             return None
         if method == "BYE":
+            if self.server.hang_up_on_bye:
+                raise ConnectionAbortedError("hung up on BYE")
             return self.reply(200, headers)
         account = self.server.accounts.get(user)
         auth = headers.get("proxy-authorization")
@@ -167,11 +170,11 @@ def digest_params(value):
 
 
 class Server:
-    def __init__(self, config, busy, delay):
+    def __init__(self, config, busy, delay, hang_up_on_bye=False):
         self.realm = config["realm"]
         self.accounts = {a["user"]: a for a in config["accounts"]}
         self.tunnel = config["tunnel"]
-        self.busy, self.delay = busy, delay
+        self.busy, self.delay, self.hang_up_on_bye = busy, delay, hang_up_on_bye
 
     def vnap(self):
         t = self.tunnel
@@ -214,11 +217,12 @@ def main():
     ap.add_argument("--port", type=int, default=5061)
     ap.add_argument("--busy", action="store_true")
     ap.add_argument("--delay", type=float, default=0)
+    ap.add_argument("--hang-up-on-bye", action="store_true")
     ap.add_argument("--cert", default=os.path.join(state, "localhost.pem"))
     ap.add_argument("--key", default=os.path.join(state, "localhost.key"))
     args = ap.parse_args()
     with open(args.config) as f:
-        server = Server(json.load(f), args.busy, args.delay)
+        server = Server(json.load(f), args.busy, args.delay, args.hang_up_on_bye)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     context.minimum_version = ssl.TLSVersion.TLSv1_2
     context.load_cert_chain(args.cert, args.key)

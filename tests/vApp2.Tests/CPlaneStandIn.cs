@@ -26,13 +26,13 @@ namespace vApp2.Tests
         readonly string config = Path.GetTempFileName();
         readonly string log = Path.GetTempFileName();
 
-        public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts, int delay = 0)
+        public VngStandIn(string filters = "", bool busy = false, string accounts = Accounts, int delay = 0, bool hangUpOnBye = false)
         {
             if (!cert.Value) throw new InvalidOperationException("make-cert.sh failed");
             File.WriteAllText(config, "{" + accounts + @",""tunnel"":{" + Tunnel + @",""filters"":[" + filters + "]}}");
             // The stand-in's output goes to a file: pipes to child processes are best avoided in Mono's test host.
             process = Process.Start(new ProcessStartInfo("sh", string.Format("-c 'exec python3 \"{0}\" --port 0 --config \"{1}\"{2} > \"{3}\"'",
-                Path.Combine(Root, "stubs/vng/vng.py"), config, (busy ? " --busy" : "") + (delay > 0 ? " --delay " + delay : ""), log))
+                Path.Combine(Root, "stubs/vng/vng.py"), config, (busy ? " --busy" : "") + (delay > 0 ? " --delay " + delay : "") + (hangUpOnBye ? " --hang-up-on-bye" : ""), log))
             { UseShellExecute = false });
             for (int i = 0; i < 100 && Port == 0; i++)
             {

@@ -56,6 +56,17 @@ namespace vApp2.Tests
         }
 
         [Fact]
+        public void NoAnswerToBye_IsConnectionFailure()
+        {
+            using (var vng = new VngStandIn(hangUpOnBye: true))
+            {
+                var calls = new List<string>();
+                Start(vng.Port, "u1@vpn.test", "pass1234", calls);
+                Assert.Equal(new[] { "failure ConnectionFailure", "False" }, calls);
+            }
+        }
+
+        [Fact]
         public void NoServer_IsTimeout()
         {
             var calls = new List<string>();
@@ -82,6 +93,9 @@ namespace vApp2.Tests
             var r = new clsVappCPlaneF2ResponseReader();
             Ui.Call(r, "setAuthenticateValue", @" Digest realm=""vpn.test"", nonce=""ab12"", stale, qop=""auth""");
             Assert.Equal(new Dictionary<string, string> { { "realm", "vpn.test" }, { "nonce", "ab12" }, { "qop", "auth" } }, r.authenticate);
+            // A base64 nonce keeps its padding.
+            Ui.Call(r, "setAuthenticateValue", @" Digest realm=""vpn.test"", nonce=""q80a+Q=="", qop=""auth""");
+            Assert.Equal("q80a+Q==", r.authenticate["nonce"]);
         }
 
         [Fact]
@@ -118,6 +132,16 @@ namespace vApp2.Tests
         }
 
         [Fact]
+        public void ShellCommandReadsAChildThatFillsStandardError()
+        {
+            var ctx = new shellCmdContext("sh", "-c \"head -c 300000 /dev/zero >&2; echo done\"");
+            var run = System.Threading.Tasks.Task.Run(() => clsVappUtils.runShellCommand(ctx));
+            Assert.True(run.Wait(20000), "runShellCommand did not return");
+            Assert.Equal("done", ctx.standardOutput.Trim());
+            Assert.Equal(300000, ctx.standardError.Length);
+        }
+
+        [Fact]
         public void Cancel_StopsTheHandshake()
         {
             using (var vng = new VngStandIn(delay: 2))
@@ -132,6 +156,22 @@ namespace vApp2.Tests
                 Assert.False(run.Result);
                 Assert.Equal(new[] { "cancel" }, calls);
                 Assert.DoesNotContain("INVITE", vng.Requests(1));
+            }
+
+            // A Cancel as the last C-Plane step (F8) ends: nothing is dialled and only the cancel is reported.
+            using (var vng = new VngStandIn())
+            using (var dial = new DialEnvironment())
+            {
+                var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
+                var calls = new List<string>();
+                c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
+                c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
+                c.connectionControllerDidCancel = x => calls.Add("cancel");
+                c.connectionControllerProgress = (x, p) => { if (p == 8f / 9f) x.chancel(); };
+                c.startConnection();
+                Assert.Equal(new[] { "cancel" }, calls);
+                Assert.False(File.Exists(Path.Combine(dial.StubDir, "vpn/u1@vpn.test.conf")));
+                Assert.False(c.ConnectedStatus);
             }
         }
 
@@ -158,13 +198,21 @@ namespace vApp2.Tests
                             main.Show();
                             var connect = Ui.Get<System.Windows.Forms.Button>(main, "btnConnect");
                             Ui.Call(main, "connect");
+                            Assert.True(connect.Visible);
+                            Ui.Call(main, "connect");
                             Assert.False(connect.Visible);
                             Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                            var old = Ui.Get<clsVappConnectionController>(main, "controller");
                             Ui.Click(main, "btnDisconnect");
                             Assert.True(connect.Visible);
                             Assert.False(clsVpnManagement.isVpnConnect("u1@vpn.test"));
+                            // A drop reported late by the disconnected controller changes nothing, also after a reconnect.
+                            old.connectionNetworkDisconnect(old);
 
                             Ui.Call(main, "connect");
+                            old.connectionNetworkDisconnect(old);
+                            Assert.False(connect.Visible);
+                            Assert.True(clsVpnManagement.isVpnConnect("u1@vpn.test"));
                             VngStandIn.Run("ip", "link del u1@vpn.test");
                             for (int i = 0; i < 100 && !connect.Visible; i++)
                             {
@@ -179,12 +227,13 @@ namespace vApp2.Tests
                         windows.Add(f.Name);
                         if (f is frmVappPasswordWindow)
                         {
-                            Ui.Get<System.Windows.Forms.TextBox>(f, "txtPassword").Text = "pass1234";
+                            // The first attempt has a wrong password.
+                            Ui.Get<System.Windows.Forms.TextBox>(f, "txtPassword").Text = windows.Count == 1 ? "wrong999" : "pass1234";
                             Ui.Click(f, "btnOk");
                         }
                         else if (f is frmVappAlertWindow)
                         {
-                            windows.Add(Ui.Message(f));
+                            windows.Add(f.InvokeRequired ? "alert off the UI thread" : Ui.Message(f));
                             f.DialogResult = System.Windows.Forms.DialogResult.OK;
                         }
                     });
@@ -195,7 +244,8 @@ namespace vApp2.Tests
                     settings["NetworkChangeTimer"] = 5000;
                 }
             }
-            Assert.Equal(new[] { "frmVappPasswordWindow", "frmVappConnectionWindow", "frmVappPasswordWindow", "frmVappConnectionWindow",
+            Assert.Equal(new[] { "frmVappPasswordWindow", "frmVappConnectionWindow", "frmVappAlertWindow", Properties.Resources.Msg_FailedF5_407,
+                "frmVappPasswordWindow", "frmVappConnectionWindow", "frmVappPasswordWindow", "frmVappConnectionWindow",
                 "frmVappAlertWindow", Properties.Resources.Msg_FailedNetDisconnect }, windows);
         }
     }

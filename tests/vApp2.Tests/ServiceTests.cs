@@ -87,6 +87,26 @@ namespace vApp2.Tests
             Assert.Equal("Command NG", cmd.result);
         }
 
+        [Fact]
+        public void CommandWithoutAnAnswerEndsWithTheDefaultResult()
+        {
+            var cmd = (clsServiceCmd)typeof(clsService).GetField("serviceCmd", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            cmd.command = "SetRegistry,2";
+            // No service takes the command.
+            cmd.result = "";
+            clsService.serviceRunCommand();
+            Assert.Equal("", cmd.result);
+
+            // A service takes the command and never answers.
+            using (var service = new NamedPipeServerStream("vApp2Pipe", PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
+            {
+                service.WaitForConnectionAsync();
+                var run = System.Threading.Tasks.Task.Run(() => clsService.serviceRunCommand());
+                Assert.True(run.Wait(20000), "serviceRunCommand did not return");
+                Assert.Equal("", cmd.result);
+            }
+        }
+
         /// <summary>Opens Preferences, clicks the NAT box and hands each modal window to answer.</summary>
         static bool ClickNat(Action<Form> answer)
         {

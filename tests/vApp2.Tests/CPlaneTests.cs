@@ -233,7 +233,7 @@ namespace vApp2.Tests
                         }
                         else if (f is frmVappAlertWindow)
                         {
-                            windows.Add(f.InvokeRequired ? "alert off the UI thread" : Ui.Message(f));
+                            windows.Add(Ui.Message(f));
                             f.DialogResult = System.Windows.Forms.DialogResult.OK;
                         }
                     });

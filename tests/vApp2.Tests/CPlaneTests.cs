@@ -23,6 +23,16 @@ namespace vApp2.Tests
             return m;
         }
 
+        /// <summary>A controller for u1@vpn.test on the stand-in's port that records finish, failure and cancel in calls.</summary>
+        static clsVappConnectionController Controller(int port, List<string> calls)
+        {
+            var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = port };
+            c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
+            c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
+            c.connectionControllerDidCancel = x => calls.Add("cancel");
+            return c;
+        }
+
         [Fact]
         public void Handshake_GivesTunnelAndFilters()
         {
@@ -118,10 +128,8 @@ namespace vApp2.Tests
             using (var vng = new VngStandIn())
             using (var dial = new DialEnvironment())
             {
-                var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
                 var calls = new List<string>();
-                c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
-                c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
+                var c = Controller(vng.Port, calls);
                 c.startConnection();
                 Assert.Equal(new[] { "finish" }, calls);
                 Assert.Contains("L2tpPsk=psk42", File.ReadAllLines(Path.Combine(dial.StubDir, "vpn/u1@vpn.test.conf")));
@@ -162,11 +170,8 @@ namespace vApp2.Tests
             using (var vng = new VngStandIn())
             using (var dial = new DialEnvironment())
             {
-                var c = new clsVappConnectionController { userId = "u1@vpn.test", password = "pass1234", host = "localhost", port = vng.Port };
                 var calls = new List<string>();
-                c.connectionControllerDidFinishCPlane = x => calls.Add("finish");
-                c.connectionControllerFailed = (x, r) => calls.Add("failed " + r);
-                c.connectionControllerDidCancel = x => calls.Add("cancel");
+                var c = Controller(vng.Port, calls);
                 c.connectionControllerProgress = (x, p) => { if (p == 8f / 9f) x.chancel(); };
                 c.startConnection();
                 Assert.Equal(new[] { "cancel" }, calls);

@@ -31,6 +31,12 @@ namespace vApp2.Tests
             get { return new ServiceController("vApp2Service").Status; }
         }
 
+        /// <summary>The one command slot that clsService hands to the service.</summary>
+        static clsServiceCmd ServiceCmd
+        {
+            get { return (clsServiceCmd)typeof(clsService).GetField("serviceCmd", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
+        }
+
         int KernelIndex
         {
             get { return NetworkInterface.GetAllNetworkInterfaces().First(n => n.Name == ServiceFixture.Interface).GetIPProperties().GetIPv4Properties().Index; }
@@ -66,8 +72,7 @@ namespace vApp2.Tests
         [Fact]
         public void UnknownCommandAnswersCommandNG()
         {
-            var cmdField = typeof(clsService).GetField("serviceCmd", BindingFlags.Static | BindingFlags.NonPublic);
-            var cmd = (clsServiceCmd)cmdField.GetValue(null);
+            var cmd = ServiceCmd;
             cmd.command = "Reboot,now";
             cmd.result = "";
             clsService.serviceStart();
@@ -90,7 +95,7 @@ namespace vApp2.Tests
         [Fact]
         public void CommandWithoutAnAnswerEndsWithTheDefaultResult()
         {
-            var cmd = (clsServiceCmd)typeof(clsService).GetField("serviceCmd", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var cmd = ServiceCmd;
             cmd.command = "SetRegistry,2";
             // No service takes the command.
             cmd.result = "";
